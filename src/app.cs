@@ -14,6 +14,63 @@ using Windows.System;
 
 namespace SimpleReminder;
 
+public partial class App
+{
+    private static readonly string LanguageSettingsFile = Path.Combine(
+        Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
+        "SimpleReminder",
+        "language_settings.json");
+
+    private static readonly CultureInfo WindowsUICulture = CultureInfo.CurrentUICulture;
+
+    public static CultureInfo WindowsCulture { get; } = CultureInfo.CurrentCulture;
+
+    public static CultureInfo DateCulture { get; private set; } = WindowsCulture;
+
+    public static string CurrentLanguage { get; private set; } = WindowsUICulture.Name;
+
+    public static string GetLanguagePreference()
+    {
+        try
+        {
+            if (File.Exists(LanguageSettingsFile))
+            {
+                var saved = JsonSerializer.Deserialize<string>(File.ReadAllText(LanguageSettingsFile));
+
+                if (!string.IsNullOrWhiteSpace(saved))
+                {
+                    return saved;
+                }
+            }
+        }
+        catch (Exception)
+        {
+        }
+
+        return "system";
+    }
+
+    public static void SaveLanguagePreference(string language)
+    {
+        Directory.CreateDirectory(Path.GetDirectoryName(LanguageSettingsFile)!);
+        File.WriteAllText(LanguageSettingsFile, JsonSerializer.Serialize(language));
+    }
+
+    public static void SetActiveLanguage(string language)
+    {
+        if (language == "system")
+        {
+            CurrentLanguage = WindowsUICulture.Name;
+            DateCulture = WindowsCulture;
+            return;
+        }
+
+        var culture = CultureInfo.GetCultureInfo(language);
+        CurrentLanguage = culture.Name;
+        DateCulture = culture;
+    }
+}
+
 public class ReminderItem : System.ComponentModel.INotifyPropertyChanged
 {
     public event System.ComponentModel.PropertyChangedEventHandler? PropertyChanged;

@@ -9,7 +9,13 @@ namespace SimpleReminder;
 /// <summary>Speichert Erinnerungen per Firestore-REST, ohne Firebase-Client-SDK für .NET.</summary>
 public sealed class FirebaseSyncService
 {
-    private const string ProjectId = "your-firebase-project-id";
+    internal const string ProjectId = "your-firebase-project-id";
+    internal const string ApiKey = "your-firebase-api-key";
+    internal const string Region = "us-central1";
+    internal static readonly string FirestoreUrl =
+        Environment.GetEnvironmentVariable("FIRESTORE_EMULATOR_HOST") is { Length: > 0 } host
+            ? $"http://{host}/v1/"
+            : "https://firestore.googleapis.com/v1/";
     private static readonly HttpClient Http = new() { Timeout = TimeSpan.FromSeconds(30) };
     private readonly FirebaseAuthService _auth;
     private readonly SemaphoreSlim _reminderLock = new(1, 1);
@@ -102,7 +108,7 @@ public sealed class FirebaseSyncService
             }
         };
 
-        string url = $"https://firestore.googleapis.com/v1/projects/{ProjectId}/" +
+        string url = $"{FirestoreUrl}projects/{ProjectId}/" +
                      $"databases/(default)/documents/syncGroups/{Uri.EscapeDataString(groupId)}:runQuery";
         using var message = new HttpRequestMessage(HttpMethod.Post, url);
         message.Headers.Authorization = new AuthenticationHeaderValue("Bearer", idToken);
@@ -212,7 +218,7 @@ public sealed class FirebaseSyncService
 
         using var message = new HttpRequestMessage(
             HttpMethod.Post,
-            "https://firestore.googleapis.com/v1/projects/your-firebase-project-id/databases/(default)/documents:commit");
+            FirestoreUrl + "projects/your-firebase-project-id/databases/(default)/documents:commit");
         message.Headers.Authorization = new AuthenticationHeaderValue("Bearer", idToken);
         message.Headers.TryAddWithoutValidation("X-Firebase-AppCheck", appCheckToken);
         message.Content = new StringContent(JsonSerializer.Serialize(request), Encoding.UTF8, "application/json");
@@ -279,7 +285,7 @@ public sealed class FirebaseSyncService
                 }
             }
         };
-        using var message = new HttpRequestMessage(HttpMethod.Post, "https://firestore.googleapis.com/v1/projects/your-firebase-project-id/databases/(default)/documents:commit");
+        using var message = new HttpRequestMessage(HttpMethod.Post, FirestoreUrl + "projects/your-firebase-project-id/databases/(default)/documents:commit");
         message.Headers.Authorization = new AuthenticationHeaderValue("Bearer", idToken);
         message.Headers.TryAddWithoutValidation("X-Firebase-AppCheck", appCheckToken);
         message.Content = new StringContent(JsonSerializer.Serialize(request), Encoding.UTF8, "application/json");
@@ -316,7 +322,7 @@ public sealed class FirebaseSyncService
                 }
             }
         };
-        using var message = new HttpRequestMessage(HttpMethod.Post, "https://firestore.googleapis.com/v1/projects/your-firebase-project-id/databases/(default)/documents:commit");
+        using var message = new HttpRequestMessage(HttpMethod.Post, FirestoreUrl + "projects/your-firebase-project-id/databases/(default)/documents:commit");
         message.Headers.Authorization = new AuthenticationHeaderValue("Bearer", idToken);
         message.Headers.TryAddWithoutValidation("X-Firebase-AppCheck", appCheckToken);
         message.Content = new StringContent(JsonSerializer.Serialize(request), Encoding.UTF8, "application/json");
@@ -373,7 +379,7 @@ public sealed class FirebaseSyncService
                 }
             }
         };
-        using var message = new HttpRequestMessage(HttpMethod.Post, "https://firestore.googleapis.com/v1/projects/your-firebase-project-id/databases/(default)/documents:commit");
+        using var message = new HttpRequestMessage(HttpMethod.Post, FirestoreUrl + "projects/your-firebase-project-id/databases/(default)/documents:commit");
         message.Headers.Authorization = new AuthenticationHeaderValue("Bearer", idToken);
         message.Headers.TryAddWithoutValidation("X-Firebase-AppCheck", appCheckToken);
         message.Content = new StringContent(JsonSerializer.Serialize(request), Encoding.UTF8, "application/json");
@@ -414,7 +420,7 @@ public sealed class FirebaseSyncService
                 }
             }
         };
-        using var message = new HttpRequestMessage(HttpMethod.Post, "https://firestore.googleapis.com/v1/projects/your-firebase-project-id/databases/(default)/documents:commit");
+        using var message = new HttpRequestMessage(HttpMethod.Post, FirestoreUrl + "projects/your-firebase-project-id/databases/(default)/documents:commit");
         message.Headers.Authorization = new AuthenticationHeaderValue("Bearer", idToken);
         message.Headers.TryAddWithoutValidation("X-Firebase-AppCheck", appCheckToken);
         message.Content = new StringContent(JsonSerializer.Serialize(request), Encoding.UTF8, "application/json");
@@ -465,7 +471,7 @@ public sealed class FirebaseSyncService
         };
         using var message = new HttpRequestMessage(
             HttpMethod.Post,
-            "https://firestore.googleapis.com/v1/projects/your-firebase-project-id/databases/(default)/documents:commit");
+            FirestoreUrl + "projects/your-firebase-project-id/databases/(default)/documents:commit");
         message.Headers.Authorization = new AuthenticationHeaderValue("Bearer", idToken);
         message.Headers.TryAddWithoutValidation("X-Firebase-AppCheck", appCheckToken);
         message.Content = new StringContent(JsonSerializer.Serialize(request), Encoding.UTF8, "application/json");
@@ -517,7 +523,7 @@ public sealed class FirebaseSyncService
         do
         {
             string url =
-                $"https://firestore.googleapis.com/v1/projects/{ProjectId}/databases/(default)/documents/" +
+                $"{FirestoreUrl}projects/{ProjectId}/databases/(default)/documents/" +
                 $"syncGroups/{Uri.EscapeDataString(groupId)}/devices?pageSize=100";
             if (!string.IsNullOrEmpty(nextPageToken))
             {
@@ -578,7 +584,7 @@ public sealed class FirebaseSyncService
         string? nextPageToken = null;
         do
         {
-            string url = $"https://firestore.googleapis.com/v1/projects/{ProjectId}/databases/(default)/documents/" +
+            string url = $"{FirestoreUrl}projects/{ProjectId}/databases/(default)/documents/" +
                          $"syncGroups/{Uri.EscapeDataString(groupId)}/{collection}?pageSize=100";
             if (!string.IsNullOrEmpty(nextPageToken)) url += "&pageToken=" + Uri.EscapeDataString(nextPageToken);
             using var request = new HttpRequestMessage(HttpMethod.Get, url);
