@@ -305,7 +305,7 @@ public class ReminderDataService
             : string.Join(", ", names);
     }
 
-    private static string FormatPreReminders(string? preReminderMinutes)
+    internal static string FormatPreReminders(string? preReminderMinutes)
     {
         if (string.IsNullOrWhiteSpace(preReminderMinutes)) return "";
         
