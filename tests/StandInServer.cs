@@ -1,3 +1,4 @@
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using Microsoft.AspNetCore.Builder;
 
@@ -15,6 +16,13 @@ internal static class StandInServer
     [ModuleInitializer]
     internal static void Start()
     {
+        // On Linux, CsWinRT's first activation (MRT's ResourceManager in LiveLanguageResources) leaves a half-built
+        // WinRTModule whose finalizer calls COM and crashes the test host; an inert module in its place avoids that.
+        Type module = typeof(WinRT.IObjectReference).Assembly.GetType("WinRT.WinRTModule")!;
+        object inert = RuntimeHelpers.GetUninitializedObject(module);
+        GC.SuppressFinalize(inert);
+        module.GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic)!.SetValue(null, inert);
+
         string data = Directory.CreateTempSubdirectory("simplereminder-tests").FullName;
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", data);
         Environment.SetEnvironmentVariable("LOCALAPPDATA", data);
