@@ -70,6 +70,17 @@ public class SyncJobTests
     }
 
     [Fact]
+    public async Task ListingReadsEveryPage()
+    {
+        var pc = await JoinAsync();
+        var created = Enumerable.Range(0, 101).Select(i => NewReminder("Page " + i, DateTime.Today.AddDays(1))).ToList();
+        await Task.WhenAll(created.Select(reminder => pc.Sync.CreateReminderAsync(reminder)));
+
+        var ids = (await pc.Data.GetAllRemindersAsync()).Select(r => r.SyncId).ToHashSet();
+        Assert.All(created, reminder => Assert.Contains(reminder.SyncId, ids));
+    }
+
+    [Fact]
     public async Task UpdateChangesTheStoredReminder()
     {
         var pc = await JoinAsync();
