@@ -1,4 +1,3 @@
-using System.Text.Json;
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;
 
@@ -108,6 +107,8 @@ public sealed partial class ReminderEditorDialog : UserControl
         }
     }
 
+    private string SelectedRepeatType => RepeatTypes[Math.Max(0, RepeatBox.SelectedIndex)];
+
     public IReadOnlyList<int> SelectedPreReminderMinutes => _preReminderBoxes
         .Where(pair => pair.Value.IsChecked == true)
         .Select(pair => pair.Key)
@@ -153,20 +154,20 @@ public sealed partial class ReminderEditorDialog : UserControl
     {
         var selected = AnniversaryTypeIdInBox;
         _anniversaryTypes.RemoveAll(type => type.InCloud);
-        foreach (var document in documents.OrderBy(d => ReadInt(d.Fields, "sortOrder")))
+        foreach (var document in documents.OrderBy(d => ReminderDataService.ReadInt(d.Fields, "sortOrder")))
         {
             var fields = document.Fields;
-            if (ReadBool(fields, "deleted") || _anniversaryTypes.Any(type => type.Id == document.SyncId))
+            if (ReminderDataService.ReadBool(fields, "deleted") || _anniversaryTypes.Any(type => type.Id == document.SyncId))
             {
                 continue;
             }
 
             _anniversaryTypes.Add(new AnniversaryType(
                 document.SyncId,
-                ReadString(fields, "name"),
-                ReadString(fields, "emoji"),
-                ReadInt(fields, "sortOrder"),
-                !ReadBool(fields, "isDefault")));
+                ReminderDataService.ReadString(fields, "name"),
+                ReminderDataService.ReadString(fields, "emoji"),
+                ReminderDataService.ReadInt(fields, "sortOrder"),
+                !ReminderDataService.ReadBool(fields, "isDefault")));
         }
 
         FillAnniversaryTypes(selected);
@@ -189,7 +190,7 @@ public sealed partial class ReminderEditorDialog : UserControl
         var allDay = AllDayCheckBox.IsChecked == true;
         var time = allDay ? TimeSpan.Zero : TimeBox.Time;
         var date = DateBox.Date.Date.Add(new TimeSpan(time.Hours, time.Minutes, 0));
-        var repeatType = IsAnniversary ? "YEARLY" : RepeatTypes[Math.Max(0, RepeatBox.SelectedIndex)];
+        var repeatType = IsAnniversary ? "YEARLY" : SelectedRepeatType;
         var monthly = repeatType == "MONTHLY";
         var lastDay = monthly && MonthlyModeBox.SelectedIndex == 1;
         var preReminders = SelectedPreReminderMinutes.Select(minutes => minutes.ToString())
@@ -267,7 +268,7 @@ public sealed partial class ReminderEditorDialog : UserControl
 
     private void UpdateVisibility()
     {
-        var repeatType = RepeatTypes[Math.Max(0, RepeatBox.SelectedIndex)];
+        var repeatType = SelectedRepeatType;
         AnniversaryPanel.Visibility = IsAnniversary ? Visibility.Visible : Visibility.Collapsed;
         RepeatPanel.Visibility = IsAnniversary ? Visibility.Collapsed : Visibility.Visible;
         TimeBox.Visibility = AllDayCheckBox.IsChecked == true ? Visibility.Collapsed : Visibility.Visible;
@@ -293,12 +294,12 @@ public sealed partial class ReminderEditorDialog : UserControl
 
     private void RepeatBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
     {
-        if (RepeatTypes[Math.Max(0, RepeatBox.SelectedIndex)] == "WEEKLY" && _weekdayBoxes.Values.All(box => box.IsChecked != true))
+        if (SelectedRepeatType == "WEEKLY" && _weekdayBoxes.Values.All(box => box.IsChecked != true))
         {
             _weekdayBoxes[(int)DateBox.Date.DayOfWeek + 1].IsChecked = true;
         }
 
-        if (RepeatTypes[Math.Max(0, RepeatBox.SelectedIndex)] == "MONTHLY")
+        if (SelectedRepeatType == "MONTHLY")
         {
             UpdateMonthlyModes(Math.Max(0, MonthlyModeBox.SelectedIndex));
         }
@@ -337,16 +338,6 @@ public sealed partial class ReminderEditorDialog : UserControl
             DeleteAnniversaryTypeButton.IsEnabled = true;
         }
     }
-
-    private static string ReadString(JsonElement fields, string key)
-        => fields.TryGetProperty(key, out var field) && field.TryGetProperty("stringValue", out var value) ? value.GetString() ?? "" : "";
-
-    private static bool ReadBool(JsonElement fields, string key)
-        => fields.TryGetProperty(key, out var field) && field.TryGetProperty("booleanValue", out var value) && value.GetBoolean();
-
-    private static int ReadInt(JsonElement fields, string key)
-        => fields.TryGetProperty(key, out var field) && field.TryGetProperty("integerValue", out var value)
-            && int.TryParse(value.GetString(), out var number) ? number : 0;
 
     private sealed record AnniversaryType(string Id, string Name, string Emoji, int SortOrder, bool InCloud);
 }

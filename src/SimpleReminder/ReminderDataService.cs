@@ -131,7 +131,7 @@ public class ReminderDataService
             if (encoded.TryGetProperty(name, out var value)) return value;
         return default;
     }
-    private static string ReadString(JsonElement fields, string key, string fallback = "")
+    internal static string ReadString(JsonElement fields, string key, string fallback = "")
     {
         var value = ReadValue(fields, key);
         return value.ValueKind == JsonValueKind.String ? value.GetString() ?? fallback : fallback;
@@ -155,7 +155,7 @@ public class ReminderDataService
             && long.TryParse(value.GetString(), System.Globalization.NumberStyles.Integer,
                 System.Globalization.CultureInfo.InvariantCulture, out var result) ? result : null;
     }
-    private static int ReadInt(JsonElement fields, string key, int fallback = 0)
+    internal static int ReadInt(JsonElement fields, string key, int fallback = 0)
     {
         var value = ReadNullableLong(fields, key);
         return value is >= int.MinValue and <= int.MaxValue ? (int)value.Value : fallback;
@@ -165,7 +165,7 @@ public class ReminderDataService
         var value = ReadNullableLong(fields, key);
         return value is >= int.MinValue and <= int.MaxValue ? (int)value.Value : null;
     }
-    private static bool ReadBool(JsonElement fields, string key, bool fallback = false)
+    internal static bool ReadBool(JsonElement fields, string key, bool fallback = false)
     {
         var value = ReadValue(fields, key);
         return value.ValueKind switch { JsonValueKind.True => true, JsonValueKind.False => false, _ => fallback };
