@@ -51,6 +51,9 @@ public sealed class FirebaseAuthService
 
     public string? GroupId => _membership?.GroupId;
 
+    private Membership SavedMembership
+        => _membership ?? throw new InvalidOperationException(LiveLanguageResources.Get("SyncMissingGroup"));
+
     public async Task<JoinGroupResult> JoinGroupAsync(string code, string deviceId, string deviceName, CancellationToken ct = default)
     {
         JsonElement joined = await CallFunctionAsync(
@@ -83,8 +86,7 @@ public sealed class FirebaseAuthService
         await _tokenLock.WaitAsync(ct);
         try
         {
-            Membership membership = _membership
-                ?? throw new InvalidOperationException(LiveLanguageResources.Get("SyncMissingGroup"));
+            Membership membership = SavedMembership;
             if (_idToken is null || DateTimeOffset.UtcNow >= _idTokenExpiry - ExpiryMargin)
             {
                 await RefreshIdTokenAsync(membership, ct);
@@ -119,16 +121,14 @@ public sealed class FirebaseAuthService
 
     public async Task RenameWindowsDeviceAsync(string name, CancellationToken ct = default)
     {
-        Membership membership = _membership
-            ?? throw new InvalidOperationException(LiveLanguageResources.Get("SyncMissingGroup"));
+        Membership membership = SavedMembership;
         await CallAuthenticatedAsync(
             "renameDevice", new { groupId = membership.GroupId, deviceId = membership.DeviceId, name }, ct);
     }
 
     public async Task LeaveGroupWindowsAsync(CancellationToken ct = default)
     {
-        Membership membership = _membership
-            ?? throw new InvalidOperationException(LiveLanguageResources.Get("SyncMissingGroup"));
+        Membership membership = SavedMembership;
         await CallAuthenticatedAsync(
             "leaveGroup", new { groupId = membership.GroupId, deviceId = membership.DeviceId }, ct);
         DeleteMembership();
