@@ -75,7 +75,7 @@ public sealed partial class ReminderEditorDialog : UserControl
 
     public Func<string, Task<bool>>? DeleteCloudAnniversaryTypeAsync { get; set; }
 
-    public bool IsAnniversary => TypeBox.SelectedIndex == 1;
+    private bool IsAnniversary => TypeBox.SelectedIndex == 1;
 
     public string? SelectedAnniversaryTypeId => IsAnniversary ? AnniversaryTypeIdInBox : null;
 
@@ -130,7 +130,6 @@ public sealed partial class ReminderEditorDialog : UserControl
         AllDayCheckBox.IsChecked = reminder.ReminderType == "ANNIVERSARY" ? reminder.AnniversaryAllDay : reminder.ReminderAllDay;
         DateBox.Date = reminder.Date.Date;
         TimeBox.Time = new TimeSpan(reminder.Hour, reminder.Minute, 0);
-        RepeatBox.SelectedIndex = Math.Max(0, Array.IndexOf(RepeatTypes, reminder.RepeatType));
         IntervalBox.Value = Math.Max(1, reminder.RepeatInterval);
         foreach (var day in reminder.RepeatWeekdays.Split(',', StringSplitOptions.RemoveEmptyEntries))
         {
@@ -139,6 +138,8 @@ public sealed partial class ReminderEditorDialog : UserControl
                 box.IsChecked = true;
             }
         }
+
+        RepeatBox.SelectedIndex = Math.Max(0, Array.IndexOf(RepeatTypes, reminder.RepeatType));
 
         UpdateMonthlyModes(reminder.RepeatLastDayOfMonth ? 1 : 0);
         foreach (var minutes in reminder.PreReminderMinutes.Split(',', StringSplitOptions.RemoveEmptyEntries))
@@ -197,7 +198,6 @@ public sealed partial class ReminderEditorDialog : UserControl
             .Concat(_loaded.PreReminderMinutes.Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)
                 .Where(value => !int.TryParse(value, out var minutes) || !_preReminderBoxes.ContainsKey(minutes)))
             .Distinct();
-        var custom = SelectedCustomAnniversary;
         var year = AnniversaryYearBox.Value;
 
         return new ReminderItem
@@ -215,11 +215,10 @@ public sealed partial class ReminderEditorDialog : UserControl
                 ? string.Join(",", _weekdayBoxes.Where(pair => pair.Value.IsChecked == true).Select(pair => pair.Key).Order())
                 : "",
             RepeatLastDayOfMonth = lastDay,
-            RepeatDayOfMonth = monthly && !lastDay ? date.Day : null,
+            RepeatDayOfMonth = !monthly || lastDay ? null
+                : _loaded.RepeatType == "MONTHLY" && date.Date == _loaded.Date.Date ? _loaded.RepeatDayOfMonth ?? date.Day : date.Day,
             RepeatMonthlyWeeks = _loaded.RepeatMonthlyWeeks,
             RepeatMonthlyWeekdays = _loaded.RepeatMonthlyWeekdays,
-            RepeatMonthlyWeekOfMonth = _loaded.RepeatMonthlyWeekOfMonth,
-            RepeatMonthlyDayOfWeek = _loaded.RepeatMonthlyDayOfWeek,
             RepeatMonthlyEverySecond = _loaded.RepeatMonthlyEverySecond,
             RepeatHourlyStartHour = _loaded.RepeatHourlyStartHour,
             RepeatHourlyEndHour = _loaded.RepeatHourlyEndHour,
@@ -232,8 +231,6 @@ public sealed partial class ReminderEditorDialog : UserControl
             ReminderAllDay = !IsAnniversary && allDay,
             AnniversaryAllDay = IsAnniversary && allDay,
             AnniversaryTypeSyncId = SelectedAnniversaryTypeId,
-            AnniversaryEmoji = custom?.Emoji
-                ?? _anniversaryTypes.FirstOrDefault(type => type.Id == SelectedAnniversaryTypeId)?.Emoji ?? "",
             AnniversaryYear = IsAnniversary && !double.IsNaN(year) ? (int)year : null,
             UpdatedAt = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds()
         };
