@@ -29,6 +29,7 @@ public sealed partial class WidgetWindow : Window
     public WidgetWindow()
     {
         InitializeComponent();
+        Closed += (_, _) => SaveWidgetSettings();
         AppWindow.Title = "SimpleReminder Plus";
 
         if (AppWindow.Presenter is OverlappedPresenter presenter)
