@@ -7,7 +7,6 @@ import { Timestamp, collection, getFirestore, onSnapshot } from "firebase/firest
 
 const firebaseConfig = {
   apiKey: "your-firebase-api-key",
-  authDomain: "your-firebase-project-id.firebaseapp.com",
   projectId: "your-firebase-project-id"
 };
 
@@ -67,7 +66,8 @@ window.__liveStart = async (groupId) => {
     await signInWithCustomToken(getAuth(app), custom.value);
     onSnapshot(
       collection(getFirestore(app), "syncGroups", groupId, "reminders"),
-      (snapshot) => post({
+      { includeMetadataChanges: true },
+      (snapshot) => snapshot.metadata.fromCache || post({
         type: "snapshot",
         groupId,
         documents: snapshot.docs.map((doc) => ({ syncId: doc.id, fields: encodeFields(doc.data()) }))
