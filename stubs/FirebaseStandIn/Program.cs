@@ -49,7 +49,6 @@ namespace FirebaseStandIn
         {
             string groupId = NewToken()[..20];
             _groupsByCode[joinCode] = (groupId, groupName);
-            _documents[$"syncGroups/{groupId}"] = new JsonObject { ["name"] = Str(groupName) };
         }
 
         public async Task<IResult> PostAsync(HttpContext context, string path)
@@ -169,11 +168,7 @@ namespace FirebaseStandIn
                     return Fail(404, "NOT_FOUND", "Unknown join code.");
                 }
 
-                _documents[$"syncGroups/{group.Id}/devices/{deviceId}"] = new JsonObject
-                {
-                    ["name"] = Str(deviceName),
-                    ["platform"] = Str(Text(data, "platform"))
-                };
+                _documents[$"syncGroups/{group.Id}/devices/{deviceId}"] = new JsonObject { ["name"] = Str(deviceName) };
                 string customToken = Issue(_customTokens, new Session(group.Id, deviceId));
                 return Result(new JsonObject { ["groupId"] = group.Id, ["groupName"] = group.Name, ["customToken"] = customToken });
             }
@@ -272,9 +267,7 @@ namespace FirebaseStandIn
             {
                 ["id_token"] = Issue(_idTokens, session),
                 ["refresh_token"] = refreshToken,
-                ["expires_in"] = ((int)TokenLifetime.TotalSeconds).ToString(),
-                ["token_type"] = "Bearer",
-                ["user_id"] = session.DeviceId
+                ["expires_in"] = ((int)TokenLifetime.TotalSeconds).ToString()
             });
         }
 
@@ -354,11 +347,7 @@ namespace FirebaseStandIn
                 _documents[path] = document;
             }
 
-            return Results.Json(new JsonObject
-            {
-                ["writeResults"] = new JsonArray(planned.Select(_ => (JsonNode)new JsonObject { ["updateTime"] = now }).ToArray()),
-                ["commitTime"] = now
-            });
+            return Results.Json(new JsonObject());
         }
 
         private IResult? CheckFirestoreAccess(HttpContext context, string path)
@@ -418,7 +407,7 @@ namespace FirebaseStandIn
         private static IResult Fail(int code, string status, string message)
             => Results.Json(new JsonObject
             {
-                ["error"] = new JsonObject { ["code"] = code, ["status"] = status, ["message"] = message }
+                ["error"] = new JsonObject { ["status"] = status, ["message"] = message }
             }, statusCode: code);
     }
 }

@@ -69,7 +69,7 @@ public sealed class FirebaseAuthService
         await _tokenLock.WaitAsync(ct);
         try
         {
-            SaveMembership(new Membership(groupId, groupName, deviceId, signIn.GetProperty("refreshToken").GetString()!));
+            SaveMembership(new Membership(groupId, deviceId, signIn.GetProperty("refreshToken").GetString()!));
             _idToken = signIn.GetProperty("idToken").GetString();
             _idTokenExpiry = ExpiryFromSeconds(signIn.GetProperty("expiresIn"));
         }
@@ -78,7 +78,7 @@ public sealed class FirebaseAuthService
             _tokenLock.Release();
         }
 
-        return new JoinGroupResult(groupId, groupName);
+        return new JoinGroupResult(groupName);
     }
 
     public async Task<(string IdToken, string AppCheckToken)> GetTokensAsync(CancellationToken ct = default)
@@ -244,11 +244,6 @@ public sealed class FirebaseAuthService
             using JsonDocument document = JsonDocument.Parse(body);
             if (document.RootElement.TryGetProperty("error", out JsonElement error))
             {
-                if (error.ValueKind == JsonValueKind.String)
-                {
-                    return error.GetString() ?? body;
-                }
-
                 if (error.TryGetProperty("message", out JsonElement message))
                 {
                     return message.GetString() ?? body;
@@ -281,7 +276,7 @@ public sealed class FirebaseAuthService
         _appCheckToken = null;
     }
 
-    public sealed record JoinGroupResult(string GroupId, string GroupName);
+    public sealed record JoinGroupResult(string GroupName);
 
-    private sealed record Membership(string GroupId, string GroupName, string DeviceId, string RefreshToken);
+    private sealed record Membership(string GroupId, string DeviceId, string RefreshToken);
 }
