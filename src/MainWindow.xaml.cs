@@ -376,7 +376,6 @@ public sealed partial class MainWindow : Window
         else
         {
             SaveWidgetVisibility(false);
-            _widgetWindow?.SaveWidgetSettings();
             _widgetWindow?.Close();
         }
     }
@@ -876,7 +875,6 @@ public sealed partial class MainWindow : Window
         Closed += (_, _) =>
         {
             _mainWindowClosing = true;
-            _widgetWindow?.SaveWidgetSettings();
             _widgetWindow?.Close();
             CleanupTray();
             _refreshTimer.Stop();
