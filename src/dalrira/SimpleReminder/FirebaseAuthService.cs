@@ -242,12 +242,10 @@ public sealed class FirebaseAuthService
         try
         {
             using JsonDocument document = JsonDocument.Parse(body);
-            if (document.RootElement.TryGetProperty("error", out JsonElement error))
+            if (document.RootElement.TryGetProperty("error", out JsonElement error) &&
+                error.TryGetProperty("message", out JsonElement message))
             {
-                if (error.TryGetProperty("message", out JsonElement message))
-                {
-                    return message.GetString() ?? body;
-                }
+                return message.GetString() ?? body;
             }
         }
         catch (JsonException)
