@@ -70,7 +70,7 @@ internal static class NextReminderCalculator
                     }
                     else
                     {
-                        var targetDay = reminder.RepeatDayOfMonth ?? current.Day;
+                        var targetDay = reminder.RepeatDayOfMonth ?? anchor.Day;
                         var monthStart = new DateTime(current.Year, current.Month, 1).AddMonths(reminder.RepeatInterval);
                         var day = reminder.RepeatLastDayOfMonth ? DateTime.DaysInMonth(monthStart.Year, monthStart.Month) : Math.Min(targetDay, DateTime.DaysInMonth(monthStart.Year, monthStart.Month));
                         current = new DateTime(monthStart.Year, monthStart.Month, day, current.Hour, current.Minute, current.Second, current.Millisecond);
