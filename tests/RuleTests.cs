@@ -43,7 +43,7 @@ public class RuleTests
         dayOfMonth.RepeatDayOfMonth = 31;
         Assert.Equal(new DateTime(2041, 2, 28, 9, 0, 0), Next(dayOfMonth));
 
-        var startedOnThe31st = Next(Repeating("MONTHLY", new DateTime(DateTime.Now.Year - 1, 1, 31, 9, 0, 0)));
+        var startedOnThe31st = Next(Repeating("MONTHLY", new DateTime(DateTime.Now.Year - 2, 1, 31, 9, 0, 0), 13));
         Assert.Equal(DateTime.DaysInMonth(startedOnThe31st.Year, startedOnThe31st.Month), startedOnThe31st.Day);
 
         var lastDay = Repeating("MONTHLY", new DateTime(2041, 4, 30, 9, 0, 0));
