@@ -218,7 +218,7 @@ public sealed class FirebaseSyncService
 
         using var message = new HttpRequestMessage(
             HttpMethod.Post,
-            FirestoreUrl + "projects/your-firebase-project-id/databases/(default)/documents:commit");
+            $"{FirestoreUrl}projects/{ProjectId}/databases/(default)/documents:commit");
         message.Headers.Authorization = new AuthenticationHeaderValue("Bearer", idToken);
         message.Headers.TryAddWithoutValidation("X-Firebase-AppCheck", appCheckToken);
         message.Content = new StringContent(JsonSerializer.Serialize(request), Encoding.UTF8, "application/json");
@@ -285,7 +285,7 @@ public sealed class FirebaseSyncService
                 }
             }
         };
-        using var message = new HttpRequestMessage(HttpMethod.Post, FirestoreUrl + "projects/your-firebase-project-id/databases/(default)/documents:commit");
+        using var message = new HttpRequestMessage(HttpMethod.Post, $"{FirestoreUrl}projects/{ProjectId}/databases/(default)/documents:commit");
         message.Headers.Authorization = new AuthenticationHeaderValue("Bearer", idToken);
         message.Headers.TryAddWithoutValidation("X-Firebase-AppCheck", appCheckToken);
         message.Content = new StringContent(JsonSerializer.Serialize(request), Encoding.UTF8, "application/json");
@@ -322,7 +322,7 @@ public sealed class FirebaseSyncService
                 }
             }
         };
-        using var message = new HttpRequestMessage(HttpMethod.Post, FirestoreUrl + "projects/your-firebase-project-id/databases/(default)/documents:commit");
+        using var message = new HttpRequestMessage(HttpMethod.Post, $"{FirestoreUrl}projects/{ProjectId}/databases/(default)/documents:commit");
         message.Headers.Authorization = new AuthenticationHeaderValue("Bearer", idToken);
         message.Headers.TryAddWithoutValidation("X-Firebase-AppCheck", appCheckToken);
         message.Content = new StringContent(JsonSerializer.Serialize(request), Encoding.UTF8, "application/json");
@@ -379,7 +379,7 @@ public sealed class FirebaseSyncService
                 }
             }
         };
-        using var message = new HttpRequestMessage(HttpMethod.Post, FirestoreUrl + "projects/your-firebase-project-id/databases/(default)/documents:commit");
+        using var message = new HttpRequestMessage(HttpMethod.Post, $"{FirestoreUrl}projects/{ProjectId}/databases/(default)/documents:commit");
         message.Headers.Authorization = new AuthenticationHeaderValue("Bearer", idToken);
         message.Headers.TryAddWithoutValidation("X-Firebase-AppCheck", appCheckToken);
         message.Content = new StringContent(JsonSerializer.Serialize(request), Encoding.UTF8, "application/json");
@@ -420,7 +420,7 @@ public sealed class FirebaseSyncService
                 }
             }
         };
-        using var message = new HttpRequestMessage(HttpMethod.Post, FirestoreUrl + "projects/your-firebase-project-id/databases/(default)/documents:commit");
+        using var message = new HttpRequestMessage(HttpMethod.Post, $"{FirestoreUrl}projects/{ProjectId}/databases/(default)/documents:commit");
         message.Headers.Authorization = new AuthenticationHeaderValue("Bearer", idToken);
         message.Headers.TryAddWithoutValidation("X-Firebase-AppCheck", appCheckToken);
         message.Content = new StringContent(JsonSerializer.Serialize(request), Encoding.UTF8, "application/json");
@@ -471,7 +471,7 @@ public sealed class FirebaseSyncService
         };
         using var message = new HttpRequestMessage(
             HttpMethod.Post,
-            FirestoreUrl + "projects/your-firebase-project-id/databases/(default)/documents:commit");
+            $"{FirestoreUrl}projects/{ProjectId}/databases/(default)/documents:commit");
         message.Headers.Authorization = new AuthenticationHeaderValue("Bearer", idToken);
         message.Headers.TryAddWithoutValidation("X-Firebase-AppCheck", appCheckToken);
         message.Content = new StringContent(JsonSerializer.Serialize(request), Encoding.UTF8, "application/json");
