@@ -53,7 +53,7 @@ public sealed class FirebaseSyncService
         await _reminderLock.WaitAsync(cancellationToken);
         try
         {
-            (string IdToken, string AppCheckToken) = await _auth.GetTokensAsync(cancellationToken);
+            await _auth.GetTokensAsync(cancellationToken);
             string groupId = _auth.GroupId ?? throw new InvalidOperationException(LiveLanguageResources.Get("SyncMissingGroup"));
             if (_cachedGroupId != groupId)
             {
@@ -339,14 +339,14 @@ public sealed class FirebaseSyncService
         if (!Guid.TryParse(syncId, out _)) throw new ArgumentException(LiveLanguageResources.Get("SyncInvalidCustomAnniversaryId"), nameof(syncId));
         IReadOnlyList<FirestoreDocument> docs = await GetAnniversaryTypesAsync(ct);
         FirestoreDocument? category = docs.FirstOrDefault(x => x.SyncId == syncId);
-        if (category != null && Fb(category.Fields, "isDefault"))
+        if (category != null && IsTrue(category.Fields, "isDefault"))
         {
             throw new InvalidOperationException(LiveLanguageResources.Get("SyncCannotDeleteDefaultAnniversary"));
         }
         foreach (FirestoreDocument reminderDoc in await ReadCollectionAsync("reminders", ct))
         {
             JsonElement reminderFields = reminderDoc.Fields;
-            if (!Fb(reminderFields, "deleted") && Fb(reminderFields, "enabled")
+            if (!IsTrue(reminderFields, "deleted") && IsTrue(reminderFields, "enabled")
                 && reminderFields.TryGetProperty("anniversaryTypeSyncId", out JsonElement typeField)
                 && typeField.TryGetProperty("stringValue", out JsonElement typeId)
                 && typeId.GetString() == syncId)
@@ -622,6 +622,6 @@ public sealed class FirebaseSyncService
     private static object Bool(bool value) => new { booleanValue = value };
     private static object NullVal() => new { nullValue = (object?)null };
 
-    private static bool Fb(JsonElement f, string key) =>
-        f.TryGetProperty(key, out JsonElement v) && v.TryGetProperty("booleanValue", out JsonElement b) && b.GetBoolean();
+    private static bool IsTrue(JsonElement fields, string key) =>
+        fields.TryGetProperty(key, out JsonElement v) && v.TryGetProperty("booleanValue", out JsonElement b) && b.GetBoolean();
 }
