@@ -81,41 +81,39 @@ public sealed partial class MainWindow : Window
     private static readonly Dictionary<string, string> LocalizedElementIds =
         new(StringComparer.Ordinal)
         {
-            ["LangAuto001"] = "LanguageSystem",
-            ["LangAuto002"] = "LanguageGerman",
-            ["LangAuto003"] = "LanguageEnglishUK",
-            ["LangAuto004"] = "LanguageEnglishUS",
-            ["LangAuto005"] = "LanguageSpanish",
-            ["LangAuto006"] = "LanguageFrench",
-            ["LangAuto007"] = "LanguageItalian",
-            ["LangAuto008"] = "LanguageDutch",
-            ["LangAuto009"] = "LanguageHindi",
+            ["LanguageSystemText"] = "LanguageSystem",
+            ["LanguageGermanText"] = "LanguageGerman",
+            ["LanguageEnglishUKText"] = "LanguageEnglishUK",
+            ["LanguageEnglishUSText"] = "LanguageEnglishUS",
+            ["LanguageSpanishText"] = "LanguageSpanish",
+            ["LanguageFrenchText"] = "LanguageFrench",
+            ["LanguageItalianText"] = "LanguageItalian",
+            ["LanguageDutchText"] = "LanguageDutch",
+            ["LanguageHindiText"] = "LanguageHindi",
             ["SettingsButton"] = "SettingsButton",
             ["AddReminderButton"] = "AddReminderButton",
             ["ArchiveButton"] = "ArchiveButton",
-            ["LangAuto010"] = "SettingsTitle",
-            ["LangAuto011"] = "MainSettingsSyncHeading",
-            ["LangAuto012"] = "WindowsDeviceNameLabel",
+            ["SettingsTitleText"] = "SettingsTitle",
+            ["SyncHeadingText"] = "MainSettingsSyncHeading",
+            ["DeviceNameLabelText"] = "WindowsDeviceNameLabel",
             ["PcDisplayNameTextBox"] = "WindowsDeviceNameInput",
             ["RenamePcButton"] = "WindowsDeviceRenameButton",
-            ["LangAuto013"] = "WindowsDeviceLeaveDescription",
+            ["LeaveGroupDescriptionText"] = "WindowsDeviceLeaveDescription",
             ["LeaveGroupButton"] = "WindowsDeviceLeaveButton",
-            ["LangAuto014"] = "SyncSettingsDescription",
-            ["LangAuto015"] = "SyncJoinCodeLabel",
+            ["SyncDescriptionText"] = "SyncSettingsDescription",
+            ["JoinCodeLabelText"] = "SyncJoinCodeLabel",
             ["JoinCodeTextBox"] = "SyncJoinCodeInput",
             ["JoinGroupButton"] = "SyncJoinGroupButton",
-            ["LangAuto016"] = "MainSettingsWindowsHeading",
-            ["LangAuto017"] = "MainSettingsStartupHeading",
-            ["LangAuto018"] = "MainSettingsStartupDescription",
-            ["LangAuto019"] = "MainSettingsPlanned",
-            ["LangAuto020"] = "MainSettingsBackgroundHeading",
-            ["LangAuto021"] = "MainSettingsBackgroundDescription",
+            ["WindowsHeadingText"] = "MainSettingsWindowsHeading",
+            ["StartupHeadingText"] = "MainSettingsStartupHeading",
+            ["StartupDescriptionText"] = "MainSettingsStartupDescription",
+            ["BackgroundHeadingText"] = "MainSettingsBackgroundHeading",
+            ["BackgroundDescriptionText"] = "MainSettingsBackgroundDescription",
             ["MinimizedStartupHeadingText"] = "MainSettingsMinimizedStartupHeading",
             ["MinimizedStartupDescriptionText"] = "MainSettingsMinimizedStartupDescription",
             ["WidgetCheckBox"] = "MainSettingsWidget",
-            ["LangAuto022"] = "MainSettingsPlanned",
-            ["LangAuto023"] = "EditorHeader",
-            ["LangAuto024"] = "EditorDragHint",
+            ["EditorHeaderText"] = "EditorHeader",
+            ["EditorDragHintText"] = "EditorDragHint",
             ["EditorCancelButton"] = "EditorCancelButton",
             ["EditorSaveButton"] = "EditorSaveButton"
         };
@@ -747,12 +745,12 @@ public sealed partial class MainWindow : Window
     {
         var controls = new FrameworkElement[]
         {
-            LangAuto010, LangAuto011, LangAuto012, PcDisplayNameTextBox,
-            RenamePcButton, LangAuto013, LeaveGroupButton, LangAuto014,
-            LangAuto015, JoinCodeTextBox, JoinGroupButton, LangAuto016,
-            LangAuto017, LangAuto018, MinimizedStartupHeadingText,
+            SettingsTitleText, SyncHeadingText, DeviceNameLabelText, PcDisplayNameTextBox,
+            RenamePcButton, LeaveGroupDescriptionText, LeaveGroupButton, SyncDescriptionText,
+            JoinCodeLabelText, JoinCodeTextBox, JoinGroupButton, WindowsHeadingText,
+            StartupHeadingText, StartupDescriptionText, MinimizedStartupHeadingText,
             MinimizedStartupDescriptionText,
-            LangAuto020, LangAuto021, WidgetCheckBox
+            BackgroundHeadingText, BackgroundDescriptionText, WidgetCheckBox
         };
 
         foreach (var control in controls)
@@ -1807,7 +1805,7 @@ private async void OpenReminderEditor(ReminderItem? existing)
     var dialog = new ReminderEditorDialog();
     _editingExistingReminder = existing is not null;
     _existingEditorReminder = existing;
-    LangAuto023.Text = GetString(existing is null ? "EditorHeader.Text" : "EditorEditHeader");
+    EditorHeaderText.Text = GetString(existing is null ? "EditorHeader.Text" : "EditorEditHeader");
     if (existing is not null)
     {
         dialog.LoadExistingReminder(existing);
@@ -2169,7 +2167,7 @@ private void CloseEditor()
     EditorCompleteButton.Visibility = Microsoft.UI.Xaml.Visibility.Collapsed;
     EditorShareButton.Visibility =
         Microsoft.UI.Xaml.Visibility.Collapsed;
-    LangAuto023.Text = GetString("EditorHeader.Text");
+    EditorHeaderText.Text = GetString("EditorHeader.Text");
 }
 
 private bool _dragTestActive;
