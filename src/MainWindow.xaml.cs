@@ -1797,7 +1797,7 @@ private void AddReminderButton_Click(object sender, Microsoft.UI.Xaml.RoutedEven
 
 private async void OpenReminderEditor(ReminderItem? existing)
 {
-    if (_activeEditor is not null || DragTestOverlay.Visibility == Microsoft.UI.Xaml.Visibility.Visible)
+    if (_activeEditor is not null || EditorOverlay.Visibility == Microsoft.UI.Xaml.Visibility.Visible)
     {
         return;
     }
@@ -1829,7 +1829,7 @@ private async void OpenReminderEditor(ReminderItem? existing)
     ToolTipService.SetToolTip(EditorCompleteButton, GetString("ReminderCompleteAction"));
     ToolTipService.SetToolTip(EditorDeleteButton, GetString("ReminderDeleteAction"));
 
-    DragTestOverlay.Visibility = Microsoft.UI.Xaml.Visibility.Visible;
+    EditorOverlay.Visibility = Microsoft.UI.Xaml.Visibility.Visible;
 
     PositionEditorInitially();
     dialog.DeleteCloudAnniversaryTypeAsync = async customId =>
@@ -2157,8 +2157,8 @@ private async void EditorShareButton_Click(
 
 private void CloseEditor()
 {
-    _dragTestActive = false;
-    DragTestOverlay.Visibility = Microsoft.UI.Xaml.Visibility.Collapsed;
+    _editorDragActive = false;
+    EditorOverlay.Visibility = Microsoft.UI.Xaml.Visibility.Collapsed;
     EditorHost.Children.Clear();
     _activeEditor = null;
     _editingExistingReminder = false;
@@ -2170,12 +2170,12 @@ private void CloseEditor()
     EditorHeaderText.Text = GetString("EditorHeader.Text");
 }
 
-private bool _dragTestActive;
-private Windows.Foundation.Point _dragTestPointerStart;
-private double _dragTestStartLeft;
-private double _dragTestStartTop;
-private double _dragTestLeft;
-private double _dragTestTop;
+private bool _editorDragActive;
+private Windows.Foundation.Point _editorDragPointerStart;
+private double _editorDragStartLeft;
+private double _editorDragStartTop;
+private double _editorLeft;
+private double _editorTop;
 
 private static string? ReadString(
     System.Text.Json.JsonElement fields,
@@ -2189,24 +2189,24 @@ private static string? ReadString(
 
 private void PositionEditorInitially()
 {
-    DragTestOverlay.UpdateLayout();
+    EditorOverlay.UpdateLayout();
 
-    DragTestPanel.Width = Math.Min(
+    EditorPanel.Width = Math.Min(
         720.0,
-        Math.Max(200.0, DragTestOverlay.ActualWidth - 16.0));
+        Math.Max(200.0, EditorOverlay.ActualWidth - 16.0));
 
-    DragTestPanel.Height = Math.Min(
+    EditorPanel.Height = Math.Min(
         700.0,
-        Math.Max(160.0, DragTestOverlay.ActualHeight - 16.0));
+        Math.Max(160.0, EditorOverlay.ActualHeight - 16.0));
 
-    DragTestPanel.UpdateLayout();
+    EditorPanel.UpdateLayout();
 
-    SetDragTestPosition(
-        (DragTestOverlay.ActualWidth - DragTestPanel.Width) / 2.0,
-        (DragTestOverlay.ActualHeight - DragTestPanel.Height) / 2.0);
+    SetEditorPosition(
+        (EditorOverlay.ActualWidth - EditorPanel.Width) / 2.0,
+        (EditorOverlay.ActualHeight - EditorPanel.Height) / 2.0);
 }
 
-private void DragTestClose_Click(object sender, Microsoft.UI.Xaml.RoutedEventArgs e)
+private void EditorCancelButton_Click(object sender, Microsoft.UI.Xaml.RoutedEventArgs e)
 {
     if (_editorSaveRunning)
     {
@@ -2216,95 +2216,95 @@ private void DragTestClose_Click(object sender, Microsoft.UI.Xaml.RoutedEventArg
     CloseEditor();
 }
 
-private void SetDragTestPosition(double left, double top)
+private void SetEditorPosition(double left, double top)
 {
-    var maxLeft = Math.Max(0.0, DragTestOverlay.ActualWidth - DragTestPanel.Width);
-    var maxTop = Math.Max(0.0, DragTestOverlay.ActualHeight - DragTestPanel.Height);
+    var maxLeft = Math.Max(0.0, EditorOverlay.ActualWidth - EditorPanel.Width);
+    var maxTop = Math.Max(0.0, EditorOverlay.ActualHeight - EditorPanel.Height);
 
-    _dragTestLeft = Math.Clamp(left, 0.0, maxLeft);
-    _dragTestTop = Math.Clamp(top, 0.0, maxTop);
+    _editorLeft = Math.Clamp(left, 0.0, maxLeft);
+    _editorTop = Math.Clamp(top, 0.0, maxTop);
 
-    Microsoft.UI.Xaml.Controls.Canvas.SetLeft(DragTestPanel, _dragTestLeft);
-    Microsoft.UI.Xaml.Controls.Canvas.SetTop(DragTestPanel, _dragTestTop);
+    Microsoft.UI.Xaml.Controls.Canvas.SetLeft(EditorPanel, _editorLeft);
+    Microsoft.UI.Xaml.Controls.Canvas.SetTop(EditorPanel, _editorTop);
 }
 
-private void DragTestHandle_PointerPressed(
+private void EditorDragHandle_PointerPressed(
     object sender,
     Microsoft.UI.Xaml.Input.PointerRoutedEventArgs e)
 {
-    var point = e.GetCurrentPoint(DragTestCanvas);
+    var point = e.GetCurrentPoint(EditorCanvas);
     if (!point.Properties.IsLeftButtonPressed)
     {
         return;
     }
 
-    _dragTestPointerStart = point.Position;
-    _dragTestStartLeft = _dragTestLeft;
-    _dragTestStartTop = _dragTestTop;
-    _dragTestActive = DragTestHandle.CapturePointer(e.Pointer);
-    if (_dragTestActive)
+    _editorDragPointerStart = point.Position;
+    _editorDragStartLeft = _editorLeft;
+    _editorDragStartTop = _editorTop;
+    _editorDragActive = EditorDragHandle.CapturePointer(e.Pointer);
+    if (_editorDragActive)
     {
         e.Handled = true;
     }
 }
 
-private void DragTestHandle_PointerMoved(
+private void EditorDragHandle_PointerMoved(
     object sender,
     Microsoft.UI.Xaml.Input.PointerRoutedEventArgs e)
 {
-    if (!_dragTestActive)
+    if (!_editorDragActive)
     {
         return;
     }
 
-    var point = e.GetCurrentPoint(DragTestCanvas).Position;
-    var nextLeft = _dragTestStartLeft + point.X - _dragTestPointerStart.X;
-    var nextTop = _dragTestStartTop + point.Y - _dragTestPointerStart.Y;
+    var point = e.GetCurrentPoint(EditorCanvas).Position;
+    var nextLeft = _editorDragStartLeft + point.X - _editorDragPointerStart.X;
+    var nextTop = _editorDragStartTop + point.Y - _editorDragPointerStart.Y;
 
-    SetDragTestPosition(nextLeft, nextTop);
+    SetEditorPosition(nextLeft, nextTop);
     e.Handled = true;
 }
 
-private void DragTestHandle_PointerReleased(
+private void EditorDragHandle_PointerReleased(
     object sender,
     Microsoft.UI.Xaml.Input.PointerRoutedEventArgs e)
 {
-    _dragTestActive = false;
-    DragTestHandle.ReleasePointerCapture(e.Pointer);
+    _editorDragActive = false;
+    EditorDragHandle.ReleasePointerCapture(e.Pointer);
 }
 
-private void DragTestHandle_PointerCanceled(
+private void EditorDragHandle_PointerCanceled(
     object sender,
     Microsoft.UI.Xaml.Input.PointerRoutedEventArgs e)
 {
-    _dragTestActive = false;
-    DragTestHandle.ReleasePointerCapture(e.Pointer);
+    _editorDragActive = false;
+    EditorDragHandle.ReleasePointerCapture(e.Pointer);
 }
 
-private void DragTestHandle_PointerCaptureLost(
+private void EditorDragHandle_PointerCaptureLost(
     object sender,
     Microsoft.UI.Xaml.Input.PointerRoutedEventArgs e)
 {
-    _dragTestActive = false;
+    _editorDragActive = false;
 }
 
-private void DragTestOverlay_SizeChanged(
+private void EditorOverlay_SizeChanged(
     object sender,
     Microsoft.UI.Xaml.SizeChangedEventArgs e)
 {
-    if (DragTestOverlay.Visibility != Microsoft.UI.Xaml.Visibility.Visible)
+    if (EditorOverlay.Visibility != Microsoft.UI.Xaml.Visibility.Visible)
     {
         return;
     }
 
-    DragTestPanel.Width = Math.Min(
+    EditorPanel.Width = Math.Min(
         720.0,
         Math.Max(200.0, e.NewSize.Width - 16.0));
 
-    DragTestPanel.Height = Math.Min(
+    EditorPanel.Height = Math.Min(
         700.0,
         Math.Max(160.0, e.NewSize.Height - 16.0));
 
-    SetDragTestPosition(_dragTestLeft, _dragTestTop);
+    SetEditorPosition(_editorLeft, _editorTop);
 }
 }
