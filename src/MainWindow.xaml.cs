@@ -833,8 +833,8 @@ public sealed partial class MainWindow : Window
         _isConnectedToGroup = _firebaseAuthService.HasSavedMembership;
         PcDisplayNameTextBox.Text = LoadPcDisplayName();
         UpdateConnectionSettings();
-        _deviceSyncService = new FirebaseSyncService(_firebaseAuthService);
-        _reminderDataService = new ReminderDataService(_deviceSyncService);
+        _firebaseSyncService = new FirebaseSyncService(_firebaseAuthService);
+        _reminderDataService = new ReminderDataService(_firebaseSyncService);
 
         var iconPath = Path.Combine(AppContext.BaseDirectory, "Assets", "SimpleReminderPlus.ico");
 
@@ -887,7 +887,7 @@ public sealed partial class MainWindow : Window
     
     private FirebaseAuthService _firebaseAuthService = new FirebaseAuthService();
     
-    private FirebaseSyncService _deviceSyncService;
+    private FirebaseSyncService _firebaseSyncService;
     private ReminderDataService _reminderDataService;
     private readonly DispatcherTimer _refreshTimer;
     private FirestoreLiveBridge? _liveBridge;
@@ -935,7 +935,7 @@ public sealed partial class MainWindow : Window
             stage = "live mode";
             if (!_liveModePrepared)
             {
-                await _deviceSyncService.SetLiveModeAsync(true);
+                await _firebaseSyncService.SetLiveModeAsync(true);
                 _liveModePrepared = true;
             }
             ct.ThrowIfCancellationRequested();
@@ -957,7 +957,7 @@ public sealed partial class MainWindow : Window
             var bridge = new FirestoreLiveBridge(
                 LiveWebView,
                 _firebaseAuthService,
-                _deviceSyncService,
+                _firebaseSyncService,
                 () => DispatcherQueue.TryEnqueue(() => LoadRemindersAsync()));
 
             _liveBridge = bridge;
@@ -1123,7 +1123,7 @@ public sealed partial class MainWindow : Window
                 {
                     try
                     {
-                        var types = await _deviceSyncService.GetAnniversaryTypesAsync();
+                        var types = await _firebaseSyncService.GetAnniversaryTypesAsync();
                         foreach (var type in types)
                         {
                             var fields = type.Fields;
@@ -1223,7 +1223,7 @@ public sealed partial class MainWindow : Window
 
         try
         {
-            var devices = await _deviceSyncService.GetDevicesAsync();
+            var devices = await _firebaseSyncService.GetDevicesAsync();
             if (_mainWindowClosing)
             {
                 return;
@@ -1535,7 +1535,7 @@ public sealed partial class MainWindow : Window
         _liveModePrepared = false;
         _nextLiveAttemptAt = 0;
         _liveRetryDelaySeconds = 5;
-        await _deviceSyncService.ResetCacheAsync();
+        await _firebaseSyncService.ResetCacheAsync();
         await _reminderDataService.ResetCacheAsync();
         ReminderList.ItemsSource = null;
         _widgetReminders.Clear();
@@ -1834,7 +1834,7 @@ private async void OpenReminderEditor(ReminderItem? existing)
     PositionEditorInitially();
     dialog.DeleteCloudAnniversaryTypeAsync = async customId =>
     {
-        var deleted = await _deviceSyncService.DeleteCustomAnniversaryTypeIfUnusedAsync(customId);
+        var deleted = await _firebaseSyncService.DeleteCustomAnniversaryTypeIfUnusedAsync(customId);
         if (deleted)
         {
             _anniversaryEmojis.Remove(customId);
@@ -1846,7 +1846,7 @@ private async void OpenReminderEditor(ReminderItem? existing)
 
     try
     {
-        var cloudTypes = await _deviceSyncService.GetAnniversaryTypesAsync();
+        var cloudTypes = await _firebaseSyncService.GetAnniversaryTypesAsync();
 
         if (_activeEditor == dialog)
         {
@@ -1891,7 +1891,7 @@ private async void EditorSaveButton_Click(
         var custom = dialog.SelectedCustomAnniversary;
         if (custom is not null)
         {
-            await _deviceSyncService.EnsureCustomAnniversaryTypeAsync(
+            await _firebaseSyncService.EnsureCustomAnniversaryTypeAsync(
                 custom.Value.Id,
                 custom.Value.Name,
                 custom.Value.Emoji,
@@ -1900,11 +1900,11 @@ private async void EditorSaveButton_Click(
 
         if (_editingExistingReminder)
         {
-            await _deviceSyncService.UpdateReminderAsync(reminder);
+            await _firebaseSyncService.UpdateReminderAsync(reminder);
         }
         else
         {
-            await _deviceSyncService.CreateReminderAsync(reminder);
+            await _firebaseSyncService.CreateReminderAsync(reminder);
         }
 
         if (custom is not null)
@@ -1968,7 +1968,7 @@ private async void EditorCompleteButton_Click(object sender, Microsoft.UI.Xaml.R
             ? NextReminderCalculator.CalculateNext(reminder)
             : DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() - 60_000L;
 
-        await _deviceSyncService.CompleteReminderAsync(
+        await _firebaseSyncService.CompleteReminderAsync(
             reminder.SyncId,
             completionTime);
         CloseEditor();
@@ -2024,7 +2024,7 @@ private async void EditorDeleteButton_Click(object sender, Microsoft.UI.Xaml.Rou
     EditorCancelButton.IsEnabled = false;
     try
     {
-        await _deviceSyncService.DeleteReminderAsync(reminder.SyncId);
+        await _firebaseSyncService.DeleteReminderAsync(reminder.SyncId);
         CloseEditor();
     }
     catch (Exception exception)
@@ -2064,7 +2064,7 @@ private async void EditorShareButton_Click(
             !string.IsNullOrWhiteSpace(reminder.AnniversaryTypeSyncId))
         {
             var documents =
-                await _deviceSyncService.GetAnniversaryTypesAsync();
+                await _firebaseSyncService.GetAnniversaryTypesAsync();
 
             var selected = documents.FirstOrDefault(
                 document =>
