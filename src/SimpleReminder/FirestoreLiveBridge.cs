@@ -123,7 +123,7 @@ public sealed class FirestoreLiveBridge : IDisposable
         {
             if (!_disposed && !HasFailed && !token.IsCancellationRequested)
             {
-                string? requestId = rootRequestId(args.WebMessageAsJson);
+                string? requestId = ReadRequestId(args.WebMessageAsJson);
                 if (requestId is not null)
                 {
                     try { await sender.ExecuteScriptAsync($"window.__liveReply({JsonSerializer.Serialize(requestId)},null,{JsonSerializer.Serialize(ex.Message)},0)"); }
@@ -134,7 +134,7 @@ public sealed class FirestoreLiveBridge : IDisposable
         }
     }
 
-    private static string? rootRequestId(string json)
+    private static string? ReadRequestId(string json)
     {
         try { using var doc = JsonDocument.Parse(json); return doc.RootElement.TryGetProperty("requestId", out var id) ? id.GetString() : null; }
         catch { return null; }
