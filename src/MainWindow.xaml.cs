@@ -148,7 +148,7 @@ public sealed partial class MainWindow : Window
 
             AutostartCheckBox.IsChecked = enabled;
         }
-        catch (Exception ex)
+        catch (Exception)
         {
         }
         finally
@@ -210,7 +210,7 @@ public sealed partial class MainWindow : Window
                     false);
             }
         }
-        catch (Exception ex)
+        catch (Exception)
         {
         }
     }
@@ -228,7 +228,7 @@ public sealed partial class MainWindow : Window
                         File.ReadAllText(MinimizedStartupSettingsFile));
             }
         }
-        catch (Exception ex)
+        catch (Exception)
         {
         }
 
@@ -261,7 +261,7 @@ public sealed partial class MainWindow : Window
                 MinimizedStartupSettingsFile,
                 JsonSerializer.Serialize(StartMinimizedWithWindows));
         }
-        catch (Exception ex)
+        catch (Exception)
         {
         }
     }
@@ -303,7 +303,7 @@ public sealed partial class MainWindow : Window
                     File.ReadAllText(WidgetVisibilityFile));
             }
         }
-        catch (Exception ex)
+        catch (Exception)
         {
         }
 
@@ -322,7 +322,7 @@ public sealed partial class MainWindow : Window
                 WidgetVisibilityFile,
                 JsonSerializer.Serialize(enabled));
         }
-        catch (Exception ex)
+        catch (Exception)
         {
         }
     }
@@ -388,7 +388,7 @@ public sealed partial class MainWindow : Window
                     File.ReadAllText(BackgroundSettingsFile));
             }
         }
-        catch (Exception ex)
+        catch (Exception)
         {
         }
 
@@ -415,7 +415,7 @@ public sealed partial class MainWindow : Window
                 BackgroundSettingsFile,
                 JsonSerializer.Serialize(_backgroundEnabled));
         }
-        catch (Exception ex)
+        catch (Exception)
         {
         }
     }
@@ -774,12 +774,11 @@ public sealed partial class MainWindow : Window
                 }
             }
         }
-        catch (Exception ex)
+        catch (Exception)
         {
         }
 
-        var identityService = new PcIdentityService();
-        return identityService.GetPcName();
+        return new PcIdentityService().GetPcName();
     }
 
     private static void SavePcDisplayName(string name)
@@ -792,7 +791,7 @@ public sealed partial class MainWindow : Window
                 PcDisplayNameSettingsFile,
                 JsonSerializer.Serialize(name));
         }
-        catch (Exception ex)
+        catch (Exception)
         {
         }
     }
@@ -1062,7 +1061,7 @@ public sealed partial class MainWindow : Window
     private void ScheduleLiveRetry(string reason)
     {
         var current = _liveRetryDelaySeconds;
-        _nextLiveAttemptAt = Environment.TickCount64 + (long)current * 1000;
+        _nextLiveAttemptAt = Environment.TickCount64 + current * 1000;
         _liveRetryDelaySeconds = Math.Min(120, current * 2);
         LiveSyncLog($"{reason}; retry in {current} s");
         ConnectionStatusText.Text = GetString("SyncUnavailable");
@@ -1135,7 +1134,7 @@ public sealed partial class MainWindow : Window
                         }
                         _anniversaryTypesLoaded = true;
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
                     }
                 }
@@ -1186,7 +1185,7 @@ public sealed partial class MainWindow : Window
 
             _ = LoadCloudDeviceNamesAsync();
         }
-        catch (Exception ex)
+        catch (Exception)
         {
             _isConnectedToGroup = _firebaseAuthService.HasSavedMembership && !_groupLeaveCompleted;
             ConnectionStatusText.Text = GetString("SyncUnavailable");
@@ -1649,7 +1648,7 @@ public sealed partial class MainWindow : Window
                 }
             }
         }
-        catch (Exception ex)
+        catch (Exception)
         {
         }
     }
@@ -1714,7 +1713,7 @@ public sealed partial class MainWindow : Window
             Directory.CreateDirectory(Path.GetDirectoryName(ThemeSettingsFile)!);
             File.WriteAllText(ThemeSettingsFile, JsonSerializer.Serialize(preference));
         }
-        catch (Exception ex)
+        catch (Exception)
         {
         }
     }
