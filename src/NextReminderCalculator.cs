@@ -106,8 +106,8 @@ internal static class NextReminderCalculator
         {
             if (wd < 1 || wd > 7) continue;
             var first = new DateTime(year, month, 1).DayOfWeek;
-            var firstOne = (int)first + 1;
-            var offset = (wd - firstOne + 7) % 7;
+            var firstWeekday = (int)first + 1;
+            var offset = (wd - firstWeekday + 7) % 7;
             foreach (var week in positiveWeeks)
             {
                 if (week < 1) continue;
