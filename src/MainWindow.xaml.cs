@@ -677,11 +677,9 @@ public sealed partial class MainWindow : Window
 
         _reminderDataService.RefreshLocalizedDisplayTexts(reminders);
 
-        var regrouped = _reminderDataService.GroupRemindersByWeek(
+        ReminderList.ItemsSource = _reminderDataService.GroupRemindersByWeek(
             reminders,
             _isArchiveView);
-
-        ReminderList.ItemsSource = regrouped;
     }
 
     private void RefreshCachedDeviceLabels()
@@ -1735,8 +1733,7 @@ public sealed partial class MainWindow : Window
                 IsChecked = _themePreference == value
             };
 
-            var key = value;
-            item.Click += (_, _) => SetTheme(key);
+            item.Click += (_, _) => SetTheme(value);
 
             menu.Items.Add(item);
         }
